@@ -2,8 +2,6 @@ using Autodesk.Revit.ApplicationServices;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.DB.Structure;
 using Autodesk.Revit.UI;
-using Square.FileWatcherEx;
-using PELBEDEX.DFR.Ultility;
 using System.Threading;
 using System.Windows.Controls;
 

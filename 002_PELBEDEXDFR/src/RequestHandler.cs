@@ -62,6 +62,9 @@ namespace PELBEDEX.DFR
                         return;
                     }
             }
+
+            // Either load has ended: the view model brings the live browser back.
+            WebView2RevitBrowserSwitchEnd?.Invoke();
         }
 
         void placeDWG(UIApplication uiapp)
@@ -106,7 +109,7 @@ namespace PELBEDEX.DFR
                 // The panel may sit over the view; when the pointer is on the panel, a point in
                 // the view clear of the panel is sought instead.
                 var cursorPos2 = DrawingFinderPage.Main.PointFromScreen(cursorPos);
-                if (cursorPos2.X >= 0 && cursorPos2.Y >= 0 && cursorPos2.X <= DrawingFinderPage.Main.Width && cursorPos2.Y <= DrawingFinderPage.Main.Height)
+                if (cursorPos2.X >= 0 && cursorPos2.Y >= 0 && cursorPos2.X <= DrawingFinderPage.Main.ActualWidth && cursorPos2.Y <= DrawingFinderPage.Main.ActualHeight)
                 {
                     FindInsertionPoint(rect.Left, rect.Right, rect.Top, rect.Bottom, out x, out y);
                     InterceptMouse.SetCursorPos(x, y);
@@ -137,8 +140,8 @@ namespace PELBEDEX.DFR
         /// </summary>
         void FindInsertionPoint(int left, int right, int top, int bot, out int x, out int y)
         {
-            double ThumbnailWidth = DrawingFinderPage.Main.Width;
-            double thumbnailHeight = DrawingFinderPage.Main.Height;
+            double ThumbnailWidth = DrawingFinderPage.Main.ActualWidth;
+            double thumbnailHeight = DrawingFinderPage.Main.ActualHeight;
             int centerX = (left + right) / 2;
             int centerY = (top + bot) / 2;
             var point = new System.Windows.Point(centerX, centerY);

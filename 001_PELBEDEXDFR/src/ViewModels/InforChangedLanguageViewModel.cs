@@ -4,6 +4,9 @@ using System.Windows.Input;
 
 namespace PELBEDEX.DFR.ViewModels
 {
+    /// <summary>
+    /// Tells the user that a language change applies only after Revit restarts.
+    /// </summary>
     public class InforChangedLanguageViewModel : BaseViewModel
     {
         private InforChangedLanguageView _view;

@@ -1,8 +1,6 @@
 using Microsoft.Web.WebView2.Core;
 using Microsoft.Web.WebView2.Wpf;
-using PELBEDEX.DFR.Models;
 using PELBEDEX.DFR.WebView2Handler;
-using PELBEDEX.DFR.WebView2Handler.Entities;
 using PELBEDEX.DFR.Model;
 using PELBEDEX.DFR.Views;
 using System;
@@ -15,14 +13,10 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
 using System.Windows.Media.Imaging;
-using Windows.Win32;
-using Windows.Win32.Foundation;
-using Windows.Win32.UI.WindowsAndMessaging;
 using System.Collections.ObjectModel;
 using System.Windows.Threading;
 using System.Threading.Tasks;
 using System.Windows.Input;
-using PELBEDEX.DFR.Entities;
 
 namespace PELBEDEX.DFR.ViewModels
 {
@@ -1204,10 +1198,8 @@ namespace PELBEDEX.DFR.ViewModels
                 var localMouse = DrawingFinderPage.Main.PointFromScreen(mousePos);
                 var locX = localMouse.X;
                 var locY = localMouse.Y;
-                var width = DrawingFinderPage.Main.Width;
-                var height = DrawingFinderPage.Main.Height;
-                // The bounds are compared against Width and Height as set on the window, not its
-                // actual rendered size.
+                var width = DrawingFinderPage.Main.ActualWidth;
+                var height = DrawingFinderPage.Main.ActualHeight;
                 bool isMouseInWindow =
                   locX >= 0 &&
                   locX <= width &&
@@ -1286,6 +1278,11 @@ namespace PELBEDEX.DFR.ViewModels
                 // completion, so this assumes only one download is in progress at a time.
                 string OfflinedFilePah = FileUtility.GetDownloadedFilePath(defaultFileName);
                 DownloadedFileFullName = FileUtility.GetDownloadedFilePath(defaultFileName);
+                // The download itself is added on completion, so the watchers stop adding new
+                // files until then.
+                Downloaded3DRFAFolder?.UnWatchCreatedFile();
+                Downloaded2DRFAFolder?.UnWatchCreatedFile();
+                DWGDownloadedFolder?.UnWatchCreatedFile();
                 _processView = new ProcessView();
                 _processView.Title = "Download file " + defaultFileName;
                 _processView.Show();

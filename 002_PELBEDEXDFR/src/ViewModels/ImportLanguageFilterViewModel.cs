@@ -197,8 +197,8 @@ namespace PELBEDEX.DFR.ViewModels
         /// <summary>
         /// Column 1 holds the index and is skipped. Row 1 holds the header stored in Languages.ini
         /// and row 2 the language name; rows 3 and below hold the texts. A language with any empty
-        /// text cell is dropped entirely. An empty cell has a null Value, so ToString throws rather
-        /// than reaching the empty-string branches.
+        /// text cell is dropped entirely. An empty cell has a null Value, which is read as null and
+        /// so reaches the empty-string branches.
         /// </summary>
         private bool processForLanguage(ExcelWorksheet xlWorksheet)
         {
@@ -211,9 +211,9 @@ namespace PELBEDEX.DFR.ViewModels
                 {
                     if (xlWorksheet.Cells[r, c] != null)
                     {
-                        string stt = xlWorksheet.Cells[r, c].Value.ToString();
-                        string header = xlWorksheet.Cells[1, c].Value.ToString();
-                        string NameLanguageFromExcel = xlWorksheet.Cells[2, c].Value.ToString();
+                        string stt = xlWorksheet.Cells[r, c].Value?.ToString();
+                        string header = xlWorksheet.Cells[1, c].Value?.ToString();
+                        string NameLanguageFromExcel = xlWorksheet.Cells[2, c].Value?.ToString();
                         if (!string.IsNullOrEmpty(NameLanguageFromExcel))
                         {
                             if (r == 2)
@@ -241,14 +241,6 @@ namespace PELBEDEX.DFR.ViewModels
                     }
                 }
             
-            // The old Languages folder is deleted before the standard-language check, so a failed
-            // import leaves no language files behind.
-            string destinationFolder = FileUtility.GetApplicationResourcesPath() + "/Languages";
-            if (Directory.Exists(destinationFolder))
-            {
-                Directory.Delete(destinationFolder, true);
-            }
-            Directory.CreateDirectory(destinationFolder);
             var id = 0;
             var standardLanguage = KeyValuePairsConfig["StandardLanguage"];
             // Every output line is keyed by the standard language's text in the same row, so that
@@ -257,6 +249,15 @@ namespace PELBEDEX.DFR.ViewModels
             {
                 return false;
             }
+
+            // The old Languages folder is replaced only once the standard-language check has
+            // passed, so a rejected file keeps the current tables.
+            string destinationFolder = FileUtility.GetApplicationResourcesPath() + "/Languages";
+            if (Directory.Exists(destinationFolder))
+            {
+                Directory.Delete(destinationFolder, true);
+            }
+            Directory.CreateDirectory(destinationFolder);
 
             string destinationFile = FileUtility.GetApplicationResourcesPath() + "/Languages.ini";
             if (File.Exists(destinationFile))
@@ -344,9 +345,9 @@ namespace PELBEDEX.DFR.ViewModels
                 {
                     if (xlWorksheet.Cells[r, c] != null)
                     {
-                        string filter = xlWorksheet.Cells[r, c].Value.ToString();
-                        string header = xlWorksheet.Cells[1, c].Value.ToString();
-                        string NameLanguageFromExcel = xlWorksheet.Cells[2, c].Value.ToString();
+                        string filter = xlWorksheet.Cells[r, c].Value?.ToString();
+                        string header = xlWorksheet.Cells[1, c].Value?.ToString();
+                        string NameLanguageFromExcel = xlWorksheet.Cells[2, c].Value?.ToString();
                         if (!string.IsNullOrEmpty(NameLanguageFromExcel))
                         {
                             if (r == 2)
@@ -371,19 +372,20 @@ namespace PELBEDEX.DFR.ViewModels
                         }
                     }
                 }
-            // Deleted before the standard-location check, as with Languages.
-            string destinationFolder = FileUtility.GetApplicationResourcesPath() + "/Locations";
-            if (Directory.Exists(destinationFolder))
-            {
-                Directory.Delete(destinationFolder, true);
-            }
-            Directory.CreateDirectory(destinationFolder);
             var id = 0;
             var standardLocation = KeyValuePairsConfig["StandardLocation"];
             if (!RowDictionary.ContainsKey(standardLocation))
             {
                 return false;
             }
+
+            // Replaced only after the standard-location check, as with Languages.
+            string destinationFolder = FileUtility.GetApplicationResourcesPath() + "/Locations";
+            if (Directory.Exists(destinationFolder))
+            {
+                Directory.Delete(destinationFolder, true);
+            }
+            Directory.CreateDirectory(destinationFolder);
 
             string destinationFile = FileUtility.GetApplicationResourcesPath() + "/Locations.ini";
             if (File.Exists(destinationFile))

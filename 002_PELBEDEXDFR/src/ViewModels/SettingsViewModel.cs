@@ -120,8 +120,8 @@ namespace PELBEDEX.DFR.ViewModels
         public string ButtonCancel { get; set; }
 
         /// <summary>
-        /// These setters raise no change notification, so a code change after binding, such as in
-        /// CSetDefault, is not shown in the view.
+        /// The woven setters raise the change notification, so a code change after binding, such as
+        /// in CSetDefault, is shown in the view.
         /// </summary>
         public bool IsHideDrawingFinder
         {
