@@ -30,8 +30,7 @@ namespace Autodesk.Revit.Attributes
 {
     public enum TransactionMode
     {
-        Manual,
-        ReadOnly
+        Manual
     }
 
     [AttributeUsage(AttributeTargets.Class)]

@@ -14,8 +14,7 @@ namespace Autodesk.Revit.UI
     public enum Result
     {
         Succeeded,
-        Failed,
-        Cancelled
+        Failed
     }
 
     public interface IExternalApplication
@@ -292,8 +291,6 @@ namespace Autodesk.Revit.UI
 
     public enum DockPosition
     {
-        Floating,
-        Left,
         Right
     }
 }
