@@ -60,7 +60,7 @@ namespace PELBEDEX.DFR
         /// </summary>
         public static string BrowserForExcelFile()
         {
-            using (var dialog = new OpenFileDialog { Filter = "Excel Files|*.xls;*.xlsx" })
+            using (var dialog = new OpenFileDialog { Filter = "Excel Files|*.xlsx" })
             {
                 return dialog.ShowDialog() == DialogResult.OK ? dialog.FileName : null;
             }

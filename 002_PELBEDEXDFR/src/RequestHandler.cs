@@ -115,10 +115,11 @@ namespace PELBEDEX.DFR
                     InterceptMouse.SetCursorPos(x, y);
                 }
 
-                // When the pointer is outside the view, it is sent to x, y, which stay 0, 0 unless
-                // the panel check above set them.
+                // When the pointer is outside the view, it is sent to a point in the view clear of
+                // the panel too.
                 if (!viewRect.Contains(cursorPos))
                 {
+                    FindInsertionPoint(rect.Left, rect.Right, rect.Top, rect.Bottom, out x, out y);
                     InterceptMouse.SetCursorPos(x, y);
                 }
 
@@ -136,7 +137,8 @@ namespace PELBEDEX.DFR
         /// Halves the view rectangle toward the quadrant facing away from the panel's half
         /// containing the center, until the center falls off the panel. For a 1000 by 800 view at
         /// the origin with the panel's left half over the center (500, 400), the next search covers
-        /// 500..1000 by 0..400, depending on the vertical half.
+        /// 500..1000 by 0..400, depending on the vertical half. A rectangle shrunk to a point under
+        /// the panel ends the search there.
         /// </summary>
         void FindInsertionPoint(int left, int right, int top, int bot, out int x, out int y)
         {
@@ -147,7 +149,8 @@ namespace PELBEDEX.DFR
             var point = new System.Windows.Point(centerX, centerY);
             var p = DrawingFinderPage.Main.PointFromScreen(point);
             // A center outside the panel's bounds is free, so it becomes the insertion point.
-            if (p.X < 0 || p.Y < 0 || p.X > ThumbnailWidth || p.Y > thumbnailHeight)
+            if (p.X < 0 || p.Y < 0 || p.X > ThumbnailWidth || p.Y > thumbnailHeight
+                || (right - left <= 1 && bot - top <= 1))
             {
                 x = centerX;
                 y = centerY;

@@ -143,9 +143,9 @@ namespace PELBEDEX.DFR.Model
             try
             {
                 // The filter is a glob such as "*.rfa", so dropping its first character leaves
-                // ".rfa" to compare with Path.GetExtension; the comparison is case-sensitive, so
-                // "X.RFA" is ignored.
-                if (Path.GetExtension(e.FullPath) != _fileExtension.Substring(1))
+                // ".rfa" to compare with Path.GetExtension; the comparison ignores case, as the
+                // listing does, so "X.RFA" is handled too.
+                if (string.Compare(Path.GetExtension(e.FullPath), _fileExtension.Substring(1), true) != 0)
                 {
                     return;
                 }
@@ -171,7 +171,7 @@ namespace PELBEDEX.DFR.Model
         {
             try
             {
-                if (Path.GetExtension(e.FullPath) != _fileExtension.Substring(1))
+                if (string.Compare(Path.GetExtension(e.FullPath), _fileExtension.Substring(1), true) != 0)
                 {
                     return;
                 }
@@ -238,8 +238,8 @@ namespace PELBEDEX.DFR.Model
                 }
                 // Both old and new names must carry the watched extension; renaming to or from
                 // another extension is ignored rather than treated as an add or a delete.
-                if (Path.GetExtension(e.FullPath) != _fileExtension.Substring(1)
-                    || Path.GetExtension(e.OldFullPath) != _fileExtension.Substring(1))
+                if (string.Compare(Path.GetExtension(e.FullPath), _fileExtension.Substring(1), true) != 0
+                    || string.Compare(Path.GetExtension(e.OldFullPath), _fileExtension.Substring(1), true) != 0)
                 {
                     return;
                 }

@@ -351,7 +351,7 @@ namespace PELBEDEX.DFR.ViewModels
             try
             {
                 DownloadedFile selectedFile = _activeListBox.SelectedItem as DownloadedFile;
-                Process.Start("explorer.exe", "/select," + selectedFile.FilePath);
+                Process.Start("explorer.exe", string.Format("/select,\"{0}\"", selectedFile.FilePath));
             }
             catch (Exception ex)
             {
@@ -790,15 +790,14 @@ namespace PELBEDEX.DFR.ViewModels
                     var item = folder.DownloadedFiles[i];
                     #region Ensure File Is Not locked If an error happens wait a second
                     // Each file gets up to five checks about one second apart. If it is still
-                    // locked on the fifth check, the whole batch stops, and this call never
-                    // updates the status for items already added.
+                    // locked on the fifth check, it is listed all the same.
                     for (int lockedLoop = 0; lockedLoop < 5; lockedLoop++)
                     {
                         if (!FileUtility.IsFileLocked(item.FilePath))
                         {
                             break;
                         }
-                        else if (lockedLoop == 4) { return; }
+                        else if (lockedLoop == 4) { break; }
                         System.Threading.Thread.Sleep(1000);
                     }
                     // The icon and thumbnail are both read whatever the current view is, so
@@ -1316,12 +1315,14 @@ namespace PELBEDEX.DFR.ViewModels
         {
             try
             {
+                // The progress window closes and the watching starts again however the download
+                // ended, completed or interrupted.
+                _processView.Dispatcher.BeginInvoke(DispatcherPriority.Normal, new Action(() =>
+                {
+                    _processView.Close();
+                }));
                 if (e.State == CoreWebView2DownloadState.Completed)
                 {
-                    _processView.Dispatcher.BeginInvoke(DispatcherPriority.Normal, new Action(() =>
-                    {
-                        _processView.Close();
-                    }));
                     var addedFile = new DownloadedFile(DownloadedFileFullName);
                     addedFile.GetThumbnail();
                     addedFile.GetIcon();
@@ -1362,21 +1363,21 @@ namespace PELBEDEX.DFR.ViewModels
                             }
                             break;
                     }
-                    // Watching starts on every existing folder after each finished download.
-                    if (Downloaded3DRFAFolder != null)
-                    {
-                        Downloaded3DRFAFolder.WatchCreatedFile();
-                    }
-                    if (Downloaded2DRFAFolder != null)
-                    {
-                        Downloaded2DRFAFolder.WatchCreatedFile();
-                    }
-                    if (DWGDownloadedFolder != null)
-                    {
-                        DWGDownloadedFolder.WatchCreatedFile();
-                    }
                     // Every finished download is loaded into the open model straight away.
                     LoadFileToRevit(DownloadedFileFullName);
+                }
+                // Watching starts on every existing folder after each download.
+                if (Downloaded3DRFAFolder != null)
+                {
+                    Downloaded3DRFAFolder.WatchCreatedFile();
+                }
+                if (Downloaded2DRFAFolder != null)
+                {
+                    Downloaded2DRFAFolder.WatchCreatedFile();
+                }
+                if (DWGDownloadedFolder != null)
+                {
+                    DWGDownloadedFolder.WatchCreatedFile();
                 }
             }
             catch (Exception ex)

@@ -20,8 +20,8 @@ namespace PELBEDEX.DFR.ViewModels
         private Views.ImportLanguageFilterView _view;
 
         /// <summary>
-        /// Filled only by processForConfig; processForLanguage and processForFilter index it, so a
-        /// workbook without a "Config" sheet leaves it null and the import fails inside the try.
+        /// Filled by processForConfig, or read from the .config file when the workbook has no
+        /// "Config" sheet; processForLanguage and processForFilter index it.
         /// </summary>
         private Dictionary<string, string> KeyValuePairsConfig;
 
@@ -139,8 +139,9 @@ namespace PELBEDEX.DFR.ViewModels
                 if (File.Exists(ImportLocation))
                 {
                     string extention = Path.GetExtension(ImportLocation);
-                    // The comparison is ordinal and case-sensitive, so ".XLSX" is rejected.
-                    if (extention.CompareTo(".xls") == 0 || extention.CompareTo(".xlsx") == 0)
+                    // The comparison is ordinal and case-sensitive, so ".XLSX" is rejected. The old
+                    // ".xls" format is not read by ExcelPackage.
+                    if (extention.CompareTo(".xlsx") == 0)
                     {
                         try
                         {
@@ -150,9 +151,22 @@ namespace PELBEDEX.DFR.ViewModels
                                 {
                                     processForConfig(excelPackage.Workbook.Worksheets["Config"]);
                                 }
+                                else
+                                {
+                                    KeyValuePairsConfig = FileUtility.ReadKeyValuePairsFromFile(_configPath);
+                                }
 
-                                // A missing "Lang" or "Url" sheet throws here (null Dimension) and
-                                // is shown through the inner catch instead of this message.
+                                // Both sheets are checked before either rewrites its tables, so a
+                                // rejected file keeps the current language and location tables. A
+                                // missing "Lang" or "Url" sheet throws here (null Dimension) and is
+                                // shown through the inner catch instead of this message.
+                                if (!processForLanguage(excelPackage.Workbook.Worksheets["Lang"], true)
+                                    || !processForFilter(excelPackage.Workbook.Worksheets["Url"], true))
+                                {
+                                    MessageBox.Show("Invalid file!", "Error");
+                                    return;
+                                }
+
                                 if(!processForLanguage(excelPackage.Workbook.Worksheets["Lang"]))
                                 {
                                     MessageBox.Show("Invalid file!", "Error");
@@ -170,11 +184,12 @@ namespace PELBEDEX.DFR.ViewModels
                         catch (Exception ex)
                         {
                             MessageBox.Show(ex.Message.ToString());
+                            return;
                         }
                     }
                     else
                     {
-                        MessageBox.Show("Please choose .xls or .xlsx file only.", "Error");
+                        MessageBox.Show("Please choose .xlsx file only.", "Error");
                         return;
                     }
                 }
@@ -197,10 +212,11 @@ namespace PELBEDEX.DFR.ViewModels
         /// <summary>
         /// Column 1 holds the index and is skipped. Row 1 holds the header stored in Languages.ini
         /// and row 2 the language name; rows 3 and below hold the texts. A language with any empty
-        /// text cell is dropped entirely. An empty cell has a null Value, which is read as null and
-        /// so reaches the empty-string branches.
+        /// text cell or an empty header is dropped entirely. An empty cell has a null Value, which is
+        /// read as null and so reaches the empty-string branches. With isChecking, only the
+        /// standard-language check runs and nothing is written.
         /// </summary>
-        private bool processForLanguage(ExcelWorksheet xlWorksheet)
+        private bool processForLanguage(ExcelWorksheet xlWorksheet, bool isChecking = false)
         {
             int rowCount = xlWorksheet.Dimension.End.Row;
             int colCount = xlWorksheet.Dimension.End.Column;
@@ -213,8 +229,8 @@ namespace PELBEDEX.DFR.ViewModels
                     {
                         string stt = xlWorksheet.Cells[r, c].Value?.ToString();
                         string header = xlWorksheet.Cells[1, c].Value?.ToString();
-                        string NameLanguageFromExcel = xlWorksheet.Cells[2, c].Value?.ToString();
-                        if (!string.IsNullOrEmpty(NameLanguageFromExcel))
+                        string NameLanguageFromExcel = xlWorksheet.Cells[2, c].Value?.ToString().Trim();
+                        if (!string.IsNullOrEmpty(NameLanguageFromExcel) && !string.IsNullOrEmpty(header))
                         {
                             if (r == 2)
                             {
@@ -235,6 +251,7 @@ namespace PELBEDEX.DFR.ViewModels
                                 else
                                 {
                                     RowDictionary.Remove(NameLanguageFromExcel);
+                                    sortDictionary.Remove(header.Trim());
                                 }
                             }
                         }
@@ -248,6 +265,10 @@ namespace PELBEDEX.DFR.ViewModels
             if (!RowDictionary.ContainsKey(standardLanguage))
             {
                 return false;
+            }
+            if (isChecking)
+            {
+                return true;
             }
 
             // The old Languages folder is replaced only once the standard-language check has
@@ -334,7 +355,7 @@ namespace PELBEDEX.DFR.ViewModels
         /// the Locations folder and Locations.ini. Keys are cleaned with RemoveSpecialCharacters
         /// instead of ConvertToKeyLang. The loop starts at row 2, so row 1 is read only as headers.
         /// </summary>
-        private bool processForFilter(ExcelWorksheet xlWorksheet)
+        private bool processForFilter(ExcelWorksheet xlWorksheet, bool isChecking = false)
         {
             int rowCount = xlWorksheet.Dimension.End.Row;
             int colCount = xlWorksheet.Dimension.End.Column;
@@ -347,8 +368,8 @@ namespace PELBEDEX.DFR.ViewModels
                     {
                         string filter = xlWorksheet.Cells[r, c].Value?.ToString();
                         string header = xlWorksheet.Cells[1, c].Value?.ToString();
-                        string NameLanguageFromExcel = xlWorksheet.Cells[2, c].Value?.ToString();
-                        if (!string.IsNullOrEmpty(NameLanguageFromExcel))
+                        string NameLanguageFromExcel = xlWorksheet.Cells[2, c].Value?.ToString().Trim();
+                        if (!string.IsNullOrEmpty(NameLanguageFromExcel) && !string.IsNullOrEmpty(header))
                         {
                             if (r == 2)
                             {
@@ -367,6 +388,7 @@ namespace PELBEDEX.DFR.ViewModels
                                 else
                                 {
                                     RowDictionary.Remove(NameLanguageFromExcel);
+                                    sortDictionary.Remove(header.Trim());
                                 }
                             }
                         }
@@ -377,6 +399,10 @@ namespace PELBEDEX.DFR.ViewModels
             if (!RowDictionary.ContainsKey(standardLocation))
             {
                 return false;
+            }
+            if (isChecking)
+            {
+                return true;
             }
 
             // Replaced only after the standard-location check, as with Languages.

@@ -335,8 +335,9 @@ namespace PELBEDEX.DFR.ViewModels
             catch(Exception ex)
             {
                 Serilog.Log.Error(ex.Message, ex);
+                MessageBox.Show(ex.Message, "Error");
+                return;
             }
-            // Reached after a logged exception too, so a failure still closes the dialog.
             _view.Close();
         }
 
