@@ -1,4 +1,4 @@
-namespace PELBEDEX.DFR.b
+namespace PELBEDEX.DFR
 {
     /// <summary>
     /// Records the weaver versions used to build the PropertyChanged notifications.
