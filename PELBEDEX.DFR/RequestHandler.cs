@@ -108,8 +108,8 @@ namespace PELBEDEX.DFR
                 var y = 0;
                 // The panel may sit over the view; when the pointer is on the panel, a point in
                 // the view clear of the panel is sought instead.
-                var cursorPos2 = DrawingFinderPage.Main.PointFromScreen(cursorPos);
-                if (cursorPos2.X >= 0 && cursorPos2.Y >= 0 && cursorPos2.X <= DrawingFinderPage.Main.ActualWidth && cursorPos2.Y <= DrawingFinderPage.Main.ActualHeight)
+                var panelCursorPos = DrawingFinderPage.Main.PointFromScreen(cursorPos);
+                if (panelCursorPos.X >= 0 && panelCursorPos.Y >= 0 && panelCursorPos.X <= DrawingFinderPage.Main.ActualWidth && panelCursorPos.Y <= DrawingFinderPage.Main.ActualHeight)
                 {
                     FindInsertionPoint(rect.Left, rect.Right, rect.Top, rect.Bottom, out x, out y);
                     InterceptMouse.SetCursorPos(x, y);
@@ -142,14 +142,14 @@ namespace PELBEDEX.DFR
         /// </summary>
         void FindInsertionPoint(int left, int right, int top, int bot, out int x, out int y)
         {
-            double ThumbnailWidth = DrawingFinderPage.Main.ActualWidth;
-            double thumbnailHeight = DrawingFinderPage.Main.ActualHeight;
+            double panelWidth = DrawingFinderPage.Main.ActualWidth;
+            double panelHeight = DrawingFinderPage.Main.ActualHeight;
             int centerX = (left + right) / 2;
             int centerY = (top + bot) / 2;
             var point = new System.Windows.Point(centerX, centerY);
             var p = DrawingFinderPage.Main.PointFromScreen(point);
             // A center outside the panel's bounds is free, so it becomes the insertion point.
-            if (p.X < 0 || p.Y < 0 || p.X > ThumbnailWidth || p.Y > thumbnailHeight
+            if (p.X < 0 || p.Y < 0 || p.X > panelWidth || p.Y > panelHeight
                 || (right - left <= 1 && bot - top <= 1))
             {
                 x = centerX;
@@ -157,15 +157,15 @@ namespace PELBEDEX.DFR
                 return;
             }
 
-            if (p.X < ThumbnailWidth / 2 && p.Y < thumbnailHeight / 2)
+            if (p.X < panelWidth / 2 && p.Y < panelHeight / 2)
             {
                 FindInsertionPoint(left, centerX, top, centerY, out x, out y);
             }
-            else if (p.X < ThumbnailWidth / 2 && p.Y >= thumbnailHeight / 2)
+            else if (p.X < panelWidth / 2 && p.Y >= panelHeight / 2)
             {
                 FindInsertionPoint(left, centerX, centerY, bot, out x, out y);
             }
-            else if (p.X >= ThumbnailWidth / 2 && p.Y < thumbnailHeight / 2)
+            else if (p.X >= panelWidth / 2 && p.Y < panelHeight / 2)
             {
                 FindInsertionPoint(centerX, right, top, centerY, out x, out y);
             }

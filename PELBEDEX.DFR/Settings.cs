@@ -91,7 +91,7 @@ namespace PELBEDEX.DFR
 
         public static SolidColorBrush PanelBackGroundColorBrush => new SolidColorBrush(Color.FromRgb(0xDD, 0xE3, 0xEA));
 
-        public static SolidColorBrush TranparentColorBrush => new SolidColorBrush(Colors.Transparent);
+        public static SolidColorBrush TransparentColorBrush => new SolidColorBrush(Colors.Transparent);
 
         public static SolidColorBrush TabNameBackGroundColorBrush => new SolidColorBrush(Color.FromRgb(0xF4, 0xF6, 0xF8));
 

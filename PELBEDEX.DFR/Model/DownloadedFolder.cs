@@ -63,14 +63,14 @@ namespace PELBEDEX.DFR.Model
                 // means the removal is never detected.
                 if (e.FullPath == _folderPath)
                 {
-                    FolderDelele(_folderPath);
+                    FolderDeleted(_folderPath);
                 }
             };
 
             drawingFolder.EnableRaisingEvents = true;
         }
 
-        private void FolderDelele(string folderPath)
+        private void FolderDeleted(string folderPath)
         {
             try
             {
@@ -252,7 +252,7 @@ namespace PELBEDEX.DFR.Model
                 }
 
                 //Create Downloaded file objet
-                DownloadedFile file2 = new DownloadedFile(e.FullPath);
+                DownloadedFile renamedFile = new DownloadedFile(e.FullPath);
                 // Unlike the create handler, this loop applies no size check, and after five
                 // locked checks it still goes on to add the file.
                 for (int i = 0; i < 5; i++)
@@ -268,14 +268,14 @@ namespace PELBEDEX.DFR.Model
                     }
                 }
 
-                if (file2 != null 
+                if (renamedFile != null 
                     && !DownloadedFiles.Any(f => f.FilePath == e.FullPath)
-                    && file2.FileName.ToLower().Contains(FileContainFilter))
+                    && renamedFile.FileName.ToLower().Contains(FileContainFilter))
                 {
-                    DownloadedFiles.Add(file2);
+                    DownloadedFiles.Add(renamedFile);
                     FilesQty = DownloadedFiles.Count();
                     //Update Content
-                    FileUpdate(file2);
+                    FileUpdate(renamedFile);
                 }
 
             }

@@ -14,13 +14,5 @@ namespace PELBEDEX.DFR.ViewModels
         {
             PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
         }
-
-        /// <summary>
-        /// The name the 002 view models call.
-        /// </summary>
-        public void OnpropertyChanged(string propertyName)
-        {
-            OnPropertyChanged(propertyName);
-        }
     }
 }

@@ -45,7 +45,7 @@ namespace PELBEDEX.DFR.ViewModels
             set
             {
                 _activeBrowserName = value;
-                OnpropertyChanged("ActiveBrowserName");
+                OnPropertyChanged("ActiveBrowserName");
             }
         }
         public string RefreshImageSource { get { return FileUtility.GetApplicationResourcesPath() + "/Icons/refresh.png"; } }
@@ -60,7 +60,7 @@ namespace PELBEDEX.DFR.ViewModels
             set
             {
                 _thumbnailVisibility = value;
-                OnpropertyChanged("ThumbnailVisibility");
+                OnPropertyChanged("ThumbnailVisibility");
             }
         }
         private Visibility _iconVisibility = Visibility.Collapsed;
@@ -73,7 +73,7 @@ namespace PELBEDEX.DFR.ViewModels
             set
             {
                 _iconVisibility = value;
-                OnpropertyChanged("IconVisibility");
+                OnPropertyChanged("IconVisibility");
             }
         }
         private Visibility _insertDownloadedDrawingVisibility;
@@ -86,7 +86,7 @@ namespace PELBEDEX.DFR.ViewModels
             set
             {
                 _insertDownloadedDrawingVisibility = value;
-                OnpropertyChanged("InsertDownloadedDrawingVisibility");
+                OnPropertyChanged("InsertDownloadedDrawingVisibility");
             }
         }
         private Visibility _gotoContainingFolderVisibility;
@@ -99,7 +99,7 @@ namespace PELBEDEX.DFR.ViewModels
             set
             {
                 _gotoContainingFolderVisibility = value;
-                OnpropertyChanged("GotoContainingFolderVisibility");
+                OnPropertyChanged("GotoContainingFolderVisibility");
             }
         }
         private Visibility _deleteDrawingVisibility;
@@ -112,7 +112,7 @@ namespace PELBEDEX.DFR.ViewModels
             set
             {
                 _deleteDrawingVisibility = value;
-                OnpropertyChanged("DeleteDrawingVisibility");
+                OnPropertyChanged("DeleteDrawingVisibility");
             }
         }
         #endregion
@@ -125,7 +125,7 @@ namespace PELBEDEX.DFR.ViewModels
                 {
                     return Settings.PanelBackGroundColorBrush;
                 }
-                return Settings.TranparentColorBrush;
+                return Settings.TransparentColorBrush;
             }
         }
         public SolidColorBrush Button2DRFABackGroundBrush
@@ -136,7 +136,7 @@ namespace PELBEDEX.DFR.ViewModels
                 {
                     return Settings.PanelBackGroundColorBrush;
                 }
-                return Settings.TranparentColorBrush;
+                return Settings.TransparentColorBrush;
             }
         }
         public SolidColorBrush ButtonDWGBackGroundBrush
@@ -147,7 +147,7 @@ namespace PELBEDEX.DFR.ViewModels
                 {
                     return Settings.PanelBackGroundColorBrush;
                 }
-                return Settings.TranparentColorBrush;
+                return Settings.TransparentColorBrush;
             }
         }
         #endregion
@@ -171,7 +171,7 @@ namespace PELBEDEX.DFR.ViewModels
             set
             {
                 _downloaded3DRFAFilesItemSource = value;
-                OnpropertyChanged("Downloaded3DRFAFilesItemSource");
+                OnPropertyChanged("Downloaded3DRFAFilesItemSource");
             }
         }
         private ObservableCollection<DownloadedFile> _downloaded2DRFAFilesItemSource= new ObservableCollection<DownloadedFile>();
@@ -184,7 +184,7 @@ namespace PELBEDEX.DFR.ViewModels
             set
             {
                 _downloaded2DRFAFilesItemSource = value;
-                OnpropertyChanged("Downloaded2DRFAFilesItemSource");
+                OnPropertyChanged("Downloaded2DRFAFilesItemSource");
             }
         }
         private ObservableCollection<DownloadedFile> _downloaded2DDWGFilesItemSource= new ObservableCollection<DownloadedFile>();
@@ -197,7 +197,7 @@ namespace PELBEDEX.DFR.ViewModels
             set
             {
                 _downloaded2DDWGFilesItemSource = value;
-                OnpropertyChanged("Downloaded2DDWGFilesItemSource");
+                OnPropertyChanged("Downloaded2DDWGFilesItemSource");
             }
         }
         private Visibility _isShow3DRFADownloadedFolder;
@@ -212,11 +212,11 @@ namespace PELBEDEX.DFR.ViewModels
             set
             {
                 _isShow3DRFADownloadedFolder = value;
-                OnpropertyChanged("Downloaded3DRFAFolderVisibility");
+                OnPropertyChanged("Downloaded3DRFAFolderVisibility");
                 // Also raises IsShow* names that no property here matches, so a binding to them
                 // gets nothing.
-                OnpropertyChanged("IsShow3DRFADownloadedFolder");
-                OnpropertyChanged("Button3DRFABackGroundBrush");
+                OnPropertyChanged("IsShow3DRFADownloadedFolder");
+                OnPropertyChanged("Button3DRFABackGroundBrush");
             }
         }
         public Visibility Downloaded2DRFAFolderVisibility
@@ -228,9 +228,9 @@ namespace PELBEDEX.DFR.ViewModels
             set
             {
                 _isShow2DRFADownloadedFolder = value;
-                OnpropertyChanged("Downloaded2DRFAFolderVisibility");
-                OnpropertyChanged("IsShow2DRFADownloadedFolder");
-                OnpropertyChanged("Button2DRFABackGroundBrush");
+                OnPropertyChanged("Downloaded2DRFAFolderVisibility");
+                OnPropertyChanged("IsShow2DRFADownloadedFolder");
+                OnPropertyChanged("Button2DRFABackGroundBrush");
             }
         }
         public Visibility Downloaded2DDWGFolderVisibility
@@ -242,9 +242,9 @@ namespace PELBEDEX.DFR.ViewModels
             set
             {
                 _isShowDWGDownloadedFolder = value;
-                OnpropertyChanged("Downloaded2DDWGFolderVisibility");
-                OnpropertyChanged("IsShow2DDWGDownloadedFolder");
-                OnpropertyChanged("ButtonDWGBackGroundBrush");
+                OnPropertyChanged("Downloaded2DDWGFolderVisibility");
+                OnPropertyChanged("IsShow2DDWGDownloadedFolder");
+                OnPropertyChanged("ButtonDWGBackGroundBrush");
             }
         }
         private string DownloadedFileFullName;
@@ -258,7 +258,7 @@ namespace PELBEDEX.DFR.ViewModels
             set
             {
                 _LoadingStatus = value;
-                OnpropertyChanged("LoadingStatus");
+                OnPropertyChanged("LoadingStatus");
             }
         }
         #endregion
@@ -485,7 +485,7 @@ namespace PELBEDEX.DFR.ViewModels
             set
             {
                 _loadedDrawingStatus = value;
-                OnpropertyChanged("LoadedDrawingStatus");
+                OnPropertyChanged("LoadedDrawingStatus");
             }
         }
 
@@ -1141,7 +1141,7 @@ namespace PELBEDEX.DFR.ViewModels
                     if (Math.Abs(diff.X) > SystemParameters.MinimumHorizontalDragDistance ||
                         Math.Abs(diff.Y) > SystemParameters.MinimumVerticalDragDistance)
                     {
-                        var draggedItem = FindAnchestor<ListBoxItem>((DependencyObject)e.OriginalSource);
+                        var draggedItem = FindAncestor<ListBoxItem>((DependencyObject)e.OriginalSource);
                         if (draggedItem == null) { return; }
                         // The drag handler is attached for this drag only and taken off when the
                         // drag ends in DragSourceQueryContinueDrag.
@@ -1172,7 +1172,7 @@ namespace PELBEDEX.DFR.ViewModels
                     _activeListBox.QueryContinueDrag -= queryhandler;
                     e.Handled = true;
                     DownloadedFile file = (DownloadedFile)((ListBox)sender).SelectedItem;
-                    if (file != null && IsMouseOutofScreen())
+                    if (file != null && IsMouseOutOfPage())
                     {
                         LoadFileToRevit(file.FilePath);
                     }
@@ -1189,7 +1189,7 @@ namespace PELBEDEX.DFR.ViewModels
                 });
             }
         }
-        private bool IsMouseOutofScreen()
+        private bool IsMouseOutOfPage()
         {
             try
             {
@@ -1212,7 +1212,7 @@ namespace PELBEDEX.DFR.ViewModels
                 return false;
             }
         }
-        private static T FindAnchestor<T>(DependencyObject current) where T : DependencyObject
+        private static T FindAncestor<T>(DependencyObject current) where T : DependencyObject
         {
             do
             {
@@ -1255,7 +1255,7 @@ namespace PELBEDEX.DFR.ViewModels
                 if (_activeListBox.SelectedItems.Count == 1 || _activeListBox.SelectedItems.Count == 0)
                 {
                     _activeListBox.SelectedItems.Clear();//solve problem quickly changing multiple clicks;
-                    var draggedItem = FindAnchestor<ListBoxItem>((DependencyObject)e.OriginalSource);
+                    var draggedItem = FindAncestor<ListBoxItem>((DependencyObject)e.OriginalSource);
                     if (draggedItem != null)
                     {
                         _activeListBox.SelectedItems.Add((DownloadedFile)draggedItem.DataContext);

@@ -46,7 +46,7 @@ namespace PELBEDEX.DFR.ViewModels
             set
             {
                 _importLocation = value;
-                OnpropertyChanged("ImportLocation");
+                OnPropertyChanged("ImportLocation");
             }
         }
 
@@ -138,10 +138,10 @@ namespace PELBEDEX.DFR.ViewModels
             {
                 if (File.Exists(ImportLocation))
                 {
-                    string extention = Path.GetExtension(ImportLocation);
+                    string extension = Path.GetExtension(ImportLocation);
                     // The comparison is ordinal and case-sensitive, so ".XLSX" is rejected. The old
                     // ".xls" format is not read by ExcelPackage.
-                    if (extention.CompareTo(".xlsx") == 0)
+                    if (extension.CompareTo(".xlsx") == 0)
                     {
                         try
                         {
@@ -227,7 +227,7 @@ namespace PELBEDEX.DFR.ViewModels
                 {
                     if (xlWorksheet.Cells[r, c] != null)
                     {
-                        string stt = xlWorksheet.Cells[r, c].Value?.ToString();
+                        string text = xlWorksheet.Cells[r, c].Value?.ToString();
                         string header = xlWorksheet.Cells[1, c].Value?.ToString();
                         string NameLanguageFromExcel = xlWorksheet.Cells[2, c].Value?.ToString().Trim();
                         if (!string.IsNullOrEmpty(NameLanguageFromExcel) && !string.IsNullOrEmpty(header))
@@ -241,11 +241,11 @@ namespace PELBEDEX.DFR.ViewModels
                             }
                             if (r > 2)
                             {
-                                if (!string.IsNullOrEmpty(stt))
+                                if (!string.IsNullOrEmpty(text))
                                 {
                                     if (RowDictionary.ContainsKey(NameLanguageFromExcel))
                                     {
-                                        RowDictionary[NameLanguageFromExcel].Add(stt);
+                                        RowDictionary[NameLanguageFromExcel].Add(text);
                                     }
                                 }
                                 else
@@ -327,17 +327,17 @@ namespace PELBEDEX.DFR.ViewModels
         /// so keys absent from the sheet keep their earlier values. A row with an empty cell throws
         /// NullReferenceException, which this catch does not handle.
         /// </summary>
-        private void processForConfig(ExcelWorksheet xmlWorksheet)
+        private void processForConfig(ExcelWorksheet xlWorksheet)
         {
-            int rowCount = xmlWorksheet.Dimension.End.Row;
-            int colCount = xmlWorksheet.Dimension.End.Column;
+            int rowCount = xlWorksheet.Dimension.End.Row;
+            int colCount = xlWorksheet.Dimension.End.Column;
             Dictionary<string, List<string>> RowDictionary = new Dictionary<string, List<string>>();
             for (int r = 1; r <= rowCount; r++)
             {
                 try
                 {
-                    string key = xmlWorksheet.Cells[r, 1].Value.ToString();
-                    string value = xmlWorksheet.Cells[r, 2].Value.ToString();
+                    string key = xlWorksheet.Cells[r, 1].Value.ToString();
+                    string value = xlWorksheet.Cells[r, 2].Value.ToString();
                     FileUtility.SaveKeyValuePairToFile(_configPath, key, value);
                 }
                 catch (FileNotFoundException)

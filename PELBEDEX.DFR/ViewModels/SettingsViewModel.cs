@@ -78,11 +78,11 @@ namespace PELBEDEX.DFR.ViewModels
 
                 if (result == true)
                 {
-                    var drawingFinerVM = (DrawingFinderVM)((FrameworkElement)DFRApplication.thisApp.DrawingFinderView).DataContext;
+                    var drawingFinderVM = (DrawingFinderVM)((FrameworkElement)DFRApplication.thisApp.DrawingFinderView).DataContext;
 
-                    drawingFinerVM.RevitBrowserAddress = Settings.RevitLink;
+                    drawingFinderVM.RevitBrowserAddress = Settings.RevitLink;
 
-                    drawingFinerVM.BrowserMode = Settings.IsTestingMode == true ? "Testing Mode" : "";
+                    drawingFinderVM.BrowserMode = Settings.IsTestingMode == true ? "Testing Mode" : "";
                 }
 
             }
@@ -102,7 +102,7 @@ namespace PELBEDEX.DFR.ViewModels
             set
             {
                 _rfaDownloadedLocation = value;
-                OnpropertyChanged("RFADownloadedLocation");
+                OnPropertyChanged("RFADownloadedLocation");
             }
         }
         public string DWGDownloadedLocation
@@ -111,7 +111,7 @@ namespace PELBEDEX.DFR.ViewModels
             set
             {
                 _dwgDownloadedLocation = value;
-                OnpropertyChanged("DWGDownloadedLocation");
+                OnPropertyChanged("DWGDownloadedLocation");
             }
         }
 
