@@ -721,7 +721,7 @@ namespace PELBEDEX.DFR.ViewModels
                 // Example: 7 items with 3 columns and 4 rows gives max(ceil(7/3)=3, 4) * 3 = 12. A
                 // zero maxItemColumn makes the float division infinite, which turns into an
                 // undefined int here.
-                int notFulfillRow = (int)Math.Max(Math.Ceiling((float)totalRow / (float)maxItemColumn), maxItemRow) * maxItemColumn;
+                int notFulfillRow = (int)Math.Max(Math.Ceiling((float)totalRow / maxItemColumn), maxItemRow) * maxItemColumn;
                 // Paging stops once the list holds every file the folder reported, so further
                 // scroll or size events add nothing.
                 if (totalRow >= folder.FilesQty) { return; }
@@ -1275,7 +1275,6 @@ namespace PELBEDEX.DFR.ViewModels
                 string defaultFileName = webView2DownloadHandler.GetSuggestedFileName(e);
                 // The path is worked out from the suggested name here and used again on
                 // completion, so this assumes only one download is in progress at a time.
-                string OfflinedFilePah = FileUtility.GetDownloadedFilePath(defaultFileName);
                 DownloadedFileFullName = FileUtility.GetDownloadedFilePath(defaultFileName);
                 // The download itself is added on completion, so the watchers stop adding new
                 // files until then.
@@ -1299,7 +1298,7 @@ namespace PELBEDEX.DFR.ViewModels
                 {
                     // Throws when the total size is unknown (Value on null). The catch then logs
                     // it and that progress update is skipped.
-                    double progressPercentage = (double)e.BytesReceived / (double)e.TotalBytesToReceive.Value * 100;
+                    double progressPercentage = (double)e.BytesReceived / e.TotalBytesToReceive.Value * 100;
                     _processView.Dispatcher.BeginInvoke(DispatcherPriority.Normal, new Action(() =>
                     {
                         _processView.mBar.Value = progressPercentage;

@@ -183,7 +183,7 @@ namespace PELBEDEX.DFR.ViewModels
                         }
                         catch (Exception ex)
                         {
-                            MessageBox.Show(ex.Message.ToString());
+                            MessageBox.Show(ex.Message);
                             return;
                         }
                     }
@@ -330,8 +330,6 @@ namespace PELBEDEX.DFR.ViewModels
         private void processForConfig(ExcelWorksheet xlWorksheet)
         {
             int rowCount = xlWorksheet.Dimension.End.Row;
-            int colCount = xlWorksheet.Dimension.End.Column;
-            Dictionary<string, List<string>> RowDictionary = new Dictionary<string, List<string>>();
             for (int r = 1; r <= rowCount; r++)
             {
                 try
@@ -507,7 +505,7 @@ namespace PELBEDEX.DFR.ViewModels
                 // The row count comes from the "EN" table (and "US" for locations), so those keys
                 // must be present. Every language is assumed to have at least as many values, or
                 // values[i - 3] throws.
-                int numberRow = new List<string>(tempDictionaryLanguages["EN"].Values).Count + 2;
+                int numberRow = tempDictionaryLanguages["EN"].Count + 2;
                 int numberColumn = languages.Count + 1;
                 string key = "";
                 for (int i = 1; i <= numberRow; i++)
@@ -568,7 +566,7 @@ namespace PELBEDEX.DFR.ViewModels
                 }
 
                 Dictionary<string, Dictionary<string, string>> tempDictionaryLocations = DFRApplication.thisApp.DictionaryLocations;
-                int numberRowFilter = new List<string>(tempDictionaryLocations["US"].Values).Count + 2;
+                int numberRowFilter = tempDictionaryLocations["US"].Count + 2;
                 int numberColumnFilter = locations.Count + 1;
                 string keyLocation = "";
                 for (int i = 1; i <= numberRowFilter; i++)

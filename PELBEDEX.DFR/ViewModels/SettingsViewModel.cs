@@ -1,7 +1,6 @@
 using PELBEDEX.DFR.Views;
 using System;
 using System.Collections.ObjectModel;
-using System.Diagnostics;
 using System.IO;
 using System.Windows;
 using System.Windows.Input;
@@ -31,8 +30,6 @@ namespace PELBEDEX.DFR.ViewModels
         public string SettingIcon { get; set; } =  $"{FileUtility.GetApplicationResourcesPath()}/Icons/settings.png";
 
         public string FolderIcon { get; set; } = $"{FileUtility.GetApplicationResourcesPath()}/Icons/Folder_yellow_icon24.png";
-
-        private Stopwatch _Watch = new Stopwatch();
 
         public SettingsViewModel(SettingView view)
         {
@@ -82,7 +79,7 @@ namespace PELBEDEX.DFR.ViewModels
 
                     drawingFinderVM.RevitBrowserAddress = Settings.RevitLink;
 
-                    drawingFinderVM.BrowserMode = Settings.IsTestingMode == true ? "Testing Mode" : "";
+                    drawingFinderVM.BrowserMode = Settings.IsTestingMode ? "Testing Mode" : "";
                 }
 
             }
